@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using Nova.LCT.GigabitSystem.Common;
 using Nova.LCT.GigabitSystem.DataClass;
 using Nova.LCT.GigabitSystem.UI.Model;
@@ -36,6 +37,8 @@ namespace Example
             coefs.UpdateCoefs(new[] { new Rectangle(0, 2, 4, 1) }, PixelTemperatureCoefsType.Blue, 7.5f);
             Console.WriteLine($"WriteTemperatureCoefs: {service.WriteTemperatureCoefs(PortName, screen, coefs)}");
             Print("ReadCoefs after upload", service.ReadCoefs(PortName, screen));
+            string exportPath = Path.Combine(Path.GetTempPath(), "temperature-coefs.cold");
+            Console.WriteLine($"Export to {exportPath}: {new TemperatureCoefsPersistanceService().Export(coefs, exportPath)}");
 
             Console.WriteLine($"WriteSwitch(on): {service.WriteSwitch(PortName, screen, true)}, GetTemperatureCoefsSwitch: {service.GetTemperatureCoefsSwitch(PortName, screen)}");
             Console.WriteLine($"WriteSwitch(off): {service.WriteSwitch(PortName, screen, false)}, GetTemperatureCoefsSwitch: {service.GetTemperatureCoefsSwitch(PortName, screen)}");
