@@ -39,6 +39,8 @@ namespace Example
             Print("ReadCoefs after upload", service.ReadCoefs(PortName, screen));
             string exportPath = Path.Combine(Path.GetTempPath(), "temperature-coefs.cold");
             Console.WriteLine($"Export to {exportPath}: {new TemperatureCoefsPersistanceService().Export(coefs, exportPath)}");
+            var command = new WriteTemperatureCoefsWithCmdParam(0, 1, 2, 2, new PixelTemperatureCoefs { Red = 12, Green = 34, Blue = 56 });
+            Console.WriteLine($"WriteTemperatureCoefsWithCmd(x 0, y 1, 2 x 2, 12/34/56): {service.WriteTemperatureCoefsWithCmd(PortName, screen, command)}");
 
             Console.WriteLine($"WriteSwitch(on): {service.WriteSwitch(PortName, screen, true)}, GetTemperatureCoefsSwitch: {service.GetTemperatureCoefsSwitch(PortName, screen)}");
             Console.WriteLine($"WriteSwitch(off): {service.WriteSwitch(PortName, screen, false)}, GetTemperatureCoefsSwitch: {service.GetTemperatureCoefsSwitch(PortName, screen)}");

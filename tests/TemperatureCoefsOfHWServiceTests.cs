@@ -72,6 +72,16 @@ namespace Tests
         }
 
         [Fact]
+        public void CoefsWrittenByCommandReachEveryCard()
+        {
+            var param = new WriteTemperatureCoefsWithCmdParam(0x0102, 3, 4, 0x0506, new PixelTemperatureCoefs { Red = 7, Green = 8, Blue = 9 });
+            Assert.True(this.screen.Service.WriteTemperatureCoefsWithCmd(TestScreen.PortName, this.screen.Screen, param));
+
+            byte[] expected = { 0, 0x01, 0x02, 0, 3, 0, 4, 0x05, 0x06, 7, 8, 9 };
+            Assert.All(this.screen.Cards, card => Assert.Equal(expected, this.screen.ReadRegisters(card, 0x010000AA, 12)));
+        }
+
+        [Fact]
         public void ZeroSizeGridIsNotUploaded()
         {
             Assert.False(this.screen.Service.WriteTemperatureCoefs(TestScreen.PortName, this.screen.Screen, new RectTemperatureCoefs(0, 0, new byte[0])));

@@ -411,6 +411,29 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                         }
 
                         break;
+                    case PackageType.WriteTemperatureCoefsWithCmd:
+                        //命令下发系数
+                        isError = TemperatureGlobal.CommonSendCommand(this.proxy,
+                                                                      selectedPortName,
+                                                                  DeviceTypes.SendingBoard,
+                                                                  sender.SenderIndex,
+                                                                  SystemAddress.PORT_BROADCAST_ADDRESS,
+                                                                  SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
+                                                                  0x010000AA,
+                                                                  "SetCoefsWithCmd",
+                                                                  ((WriteTemperatureCoefsWithCmdParam)param[0]).ToData());
+                        if (!isError)
+                        {
+                            SystemLogCtrl.Info("命令下发系数失败！");
+                            return isError;
+                        }
+
+                        if (!this.PollScannerIsFree(firstScanInfo, selectedPortName))
+                        {
+                            SystemLogCtrl.Info($"发送卡-网口-接收卡（{firstScanInfo.SenderIndex}-{firstScanInfo.PortIndex}-{firstScanInfo.ConnectIndex}）这张卡命令下发系数后轮询失败");
+                            return false;
+                        }
+                        break;
                     case PackageType.CoefsErase:
                         isError = TemperatureGlobal.CommonSendCommand(this.proxy,
                                                                       selectedPortName,
