@@ -18,6 +18,10 @@ namespace Tests
 
             coefs.UpdateCoefs(overlapping, PixelTemperatureCoefsType.Red, -30);
             Assert.Equal(new float[] { 225, 0, 80 }, new[] { coefs.GetCoefs(0, 0).Red, coefs.GetCoefs(0, 1).Red, coefs.GetCoefs(0, 2).Red });
+
+            // The index overload, with inclusive stop indexes, clamps in the same way.
+            coefs.UpdateCoefs(0, 0, 0, 1, PixelTemperatureCoefsType.Red, 30);
+            Assert.Equal(new float[] { 255, 30, 80 }, new[] { coefs.GetCoefs(0, 0).Red, coefs.GetCoefs(0, 1).Red, coefs.GetCoefs(0, 2).Red });
         }
 
         [Fact]

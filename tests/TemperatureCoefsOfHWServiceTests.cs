@@ -1,9 +1,12 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Threading.Tasks;
 using Nova.LCT.GigabitSystem.Common;
 using Nova.LCT.GigabitSystem.DataClass;
 using Nova.LCT.GigabitSystem.UI.Model;
 using Nova.LCT.GigabitSystem.UI.Service;
+using Nova.LCT.Message.Client;
+using Nova.Message.Common;
 using Xunit;
 
 namespace Tests
@@ -69,6 +72,10 @@ namespace Tests
 
             Assert.True(this.screen.Service.TemperatureCoefsErase(TestScreen.PortName, this.screen.Screen));
             Assert.All(this.screen.RegisterOfEveryCard(0x0600034E), value => Assert.Equal(0x00, value));
+
+            // The second flag fails on the first sending card only: the erase must not report success.
+            var service = new AjustWithFirstCabinetTemperatureCoefsOfHWService(new ProxyRefusingOneWrite(this.screen.Proxy, 0, 0x0600034E));
+            Assert.False(service.TemperatureCoefsErase(TestScreen.PortName, this.screen.Screen));
         }
 
         [Fact]
@@ -87,10 +94,12 @@ namespace Tests
             Assert.False(this.screen.Service.WriteTemperatureCoefs(TestScreen.PortName, this.screen.Screen, new RectTemperatureCoefs(0, 0, new byte[0])));
         }
 
-        [Fact]
-        public void PortThatTheServerRefusesFailsTheWrite()
+        [Fact(Timeout = 10000)]
+        public async Task PortThatTheServerRefusesFailsTheWriteAndTheReads()
         {
             Assert.False(this.screen.Service.WriteClearCoefs("COM9", this.screen.Screen));
+            Assert.Null(await Task.Run(() => this.screen.Service.ReadCoefs("COM9", this.screen.Screen)));
+            Assert.Null(await Task.Run(() => this.screen.Service.ReadSwitchData("COM9", 0, 0, 0)));
         }
 
         [Fact]
@@ -102,6 +111,34 @@ namespace Tests
 
             Assert.Null(this.screen.Service.ReadCoefs(TestScreen.PortName, screenWithUnknownCard));
             Assert.False(new CorrectionSwitchService(this.screen.Proxy).WriteSwitch(TestScreen.PortName, screenWithUnknownCard, true, null, null, null));
+        }
+    
+        /// <summary>
+        /// Passes every request on to the stand-in server, but refuses writes to one address of
+        /// one sending card.
+        /// </summary>
+        private class ProxyRefusingOneWrite : ILCTServerBaseProxy
+        {
+            private readonly ILCTServerBaseProxy proxy;
+            private readonly byte senderIndex;
+            private readonly int address;
+
+            public ProxyRefusingOneWrite(ILCTServerBaseProxy proxy, byte senderIndex, int address)
+            {
+                this.proxy = proxy;
+                this.senderIndex = senderIndex;
+                this.address = address;
+            }
+
+            public bool SendRequestReadData(PackageRequestReadData request)
+            {
+                return this.proxy.SendRequestReadData(request);
+            }
+
+            public bool SendRequestWriteData(PackageRequestWriteData request)
+            {
+                return (request.SenderIndex != this.senderIndex || request.Address != this.address) && this.proxy.SendRequestWriteData(request);
+            }
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Correction.Service.Model
             ushort scanBdIndex, int addr, string strTag, byte[] data)
         {
             bool bRes = false;
-            AutoResetEvent locker = new AutoResetEvent(false);
+            using AutoResetEvent locker = new AutoResetEvent(false);
             // The 32-bit address is split into two 16-bit halves, e.g. 0x2C0100AA gives high
             // 0x2C01 and low 0x00AA.
             ushort addrHigh = (ushort)((addr & 0xFFFF0000) >> 16);
@@ -68,7 +68,7 @@ namespace Correction.Service.Model
             byte senderIndex, byte portIndex,
             ushort scanBdIndex, int addr, string strTag, int replayDataLen)
         {
-            AutoResetEvent locker = new AutoResetEvent(false);
+            using AutoResetEvent locker = new AutoResetEvent(false);
             // An arithmetic shift is used here, so a negative addr would give a high half with its
             // sign bits set.
             ushort addrHigh = (ushort)(addr >> 16);

@@ -173,8 +173,7 @@ namespace Nova.LCT.GigabitSystem.UI.Model
         }
         
         /// <summary>
-        /// Stop indexes are inclusive here. Values are not clamped; a sum of 255 or more wraps by
-        /// modulo 255, so 250 + 10 gives 5, and 255 gives 0.
+        /// Stop indexes are inclusive here. Values are clamped to 0..255, as in the overload above.
         /// </summary>
         internal void UpdateCoefs(int startRowIndex, int stopRowIndex, int startColumnIndex, int stopColumnIndex, PixelTemperatureCoefsType type, float addedValue)
         {
@@ -188,15 +187,15 @@ namespace Nova.LCT.GigabitSystem.UI.Model
                     {
                         case PixelTemperatureCoefsType.Red:
                             float redValue = this.coefs[row, col].Red + addedValue;
-                            this.coefs[row, col].Red = redValue < 0 ? 0 : redValue % this.MaxValueOfColor;
+                            this.coefs[row, col].Red = redValue < 0 ? 0 : redValue > this.MaxValueOfColor ? this.MaxValueOfColor : redValue;
                             break;
                         case PixelTemperatureCoefsType.Green:
                             float greenValue = this.coefs[row, col].Green + addedValue;
-                            this.coefs[row, col].Green = greenValue < 0 ? 0 : greenValue % this.MaxValueOfColor;
+                            this.coefs[row, col].Green = greenValue < 0 ? 0 : greenValue > this.MaxValueOfColor ? this.MaxValueOfColor : greenValue;
                             break;
                         case PixelTemperatureCoefsType.Blue:
                             float blueValue = this.coefs[row, col].Blue + addedValue;
-                            this.coefs[row, col].Blue = blueValue < 0 ? 0 : blueValue % this.MaxValueOfColor;
+                            this.coefs[row, col].Blue = blueValue < 0 ? 0 : blueValue > this.MaxValueOfColor ? this.MaxValueOfColor : blueValue;
                             break;
                         default:
                             break;
@@ -324,7 +323,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
             }
 
             // 箱体ID参数尾0，且为UTF8编码
-            byte[] ID = utf8.GetBytes(defaultCabinetID);//表明只有唯一箱体ID
+            byte[] ID = utf8.GetBytes(defaultCabinetID + "\0");//表明只有唯一箱体ID
             // Pinning the first element fails on an empty array, so a zero-size grid cannot be
             // exported.
             fixed (byte* coefsBytes = &data[0])
@@ -332,7 +331,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                 fixed (byte* cabinetIDAddress = &ID[0])
                 {
                     //GetByteLength(filePath)+1，字符串后面带有'\0'，所以长度需要加1
-                    int result = NativeMethod.exportColdFile(GetByteLength(filePath) + 1, filePath, ID.Length + 1,
+                    int result = NativeMethod.exportColdFile(GetByteLength(filePath) + 1, filePath, ID.Length,
                                                    cabinetIDAddress, rgtBitLength, coefs.Height, coefs.Width, coefsBytes);
                     if (result != ResultOK)
                     {

@@ -35,7 +35,11 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                 });
                 // The callback stores the reply in ackResultList under the package tag, which is
                 // why the lookup below uses pack.Tag.
-                proxy.SendRequestReadData(pack);
+                // A refused request gets no callback, so it returns at once.
+                if (!proxy.SendRequestReadData(pack))
+                {
+                    return null;
+                }
                 locker.WaitOne();
                 // The entry is removed right after the lookup so finished tags do not pile up in
                 // the shared list.

@@ -52,7 +52,11 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                     // 发送完成数据给另外一个线程通知
                     locker.Set();
                 });
-                this.proxy.SendRequestReadData(send);
+                // A refused request gets no callback, so it returns at once.
+                if (!this.proxy.SendRequestReadData(send))
+                {
+                    return null;
+                }
 
                 // Blocks with no timeout; if the completion callback never fires, this call never
                 // returns.
@@ -458,6 +462,10 @@ namespace Nova.LCT.GigabitSystem.UI.Service
 
                         // 兼容箱体工具和Xserver，额外发送标识位（二）
                         isError = this.SetFlagbitTwo(selectedPortName, firstScanInfo, sender, false);
+                        if (!isError)
+                        {
+                            return isError;
+                        }
 
                         break;
                 }
