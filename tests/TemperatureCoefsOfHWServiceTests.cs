@@ -112,7 +112,7 @@ namespace Tests
             Assert.Null(this.screen.Service.ReadCoefs(TestScreen.PortName, screenWithUnknownCard));
             Assert.False(new CorrectionSwitchService(this.screen.Proxy).WriteSwitch(TestScreen.PortName, screenWithUnknownCard, true, null, null, null));
         }
-    
+
         /// <summary>
         /// Passes every request on to the stand-in server, but refuses writes to one address of
         /// one sending card.
