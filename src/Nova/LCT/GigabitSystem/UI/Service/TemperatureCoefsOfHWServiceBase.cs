@@ -143,7 +143,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
         /// </summary>
         protected bool WritePackageToAllCabinetOfPort(string selectedPortName, ILEDDisplayInfo lEDDisplayInfo, PackageType type, object[] param)
         {
-            bool isError = false;
+            bool isSuccess = false;
             List<ScreenPortAddrInfo> sendAddress = new List<ScreenPortAddrInfo>();
             // With no port addresses the loop never runs and the method returns false, so an empty
             // screen reads as a failure.
@@ -175,7 +175,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                 {
                     case PackageType.Switch:
                         //进入温度校正的状态
-                        isError = TemperatureGlobal.CommonSendCommand(this.proxy,
+                        isSuccess = TemperatureGlobal.CommonSendCommand(this.proxy,
                                                                       selectedPortName,
                                                                    DeviceTypes.SendingBoard,
                                                                    sender.SenderIndex,
@@ -184,12 +184,10 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                    0x020001F9,
                                                                    "SetSwitchStatus",
                                                                    (byte[])param[0]);
-                        // CommonSendCommand returns true on success even though the variable is
-                        // named isError; returning it here therefore returns false.
-                        if (!isError)
+                        if (!isSuccess)
                         {
                             SystemLogCtrl.Info("下发开关状态失败！");
-                            return isError;
+                            return isSuccess;
                         }
 
                         if (!this.PollScannerIsFree(firstScanInfo, selectedPortName))
@@ -202,7 +200,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                     // again.
                     case PackageType.Clear:
                         //清除第一步
-                        isError = TemperatureGlobal.CommonSendCommand(this.proxy,
+                        isSuccess = TemperatureGlobal.CommonSendCommand(this.proxy,
                                                                       selectedPortName,
                                                                   DeviceTypes.SendingBoard,
                                                                   sender.SenderIndex,
@@ -211,10 +209,10 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   0x01000008,
                                                                   "SetClearOne",
                                                                   new byte[] { 0x05 });
-                        if (!isError)
+                        if (!isSuccess)
                         {
                             SystemLogCtrl.Info("清除第一步失败！");
-                            return isError;
+                            return isSuccess;
                         }
 
                         if (!this.PollScannerIsFree(firstScanInfo, selectedPortName))
@@ -224,7 +222,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                         }
 
                         //清除第二步
-                        isError = TemperatureGlobal.CommonSendCommand(this.proxy,
+                        isSuccess = TemperatureGlobal.CommonSendCommand(this.proxy,
                                                                       selectedPortName,
                                                                   DeviceTypes.SendingBoard,
                                                                   sender.SenderIndex,
@@ -233,10 +231,10 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   0x01000006,
                                                                   "SetClearTwo",
                                                                   new byte[] { 0x05 });
-                        if (!isError)
+                        if (!isSuccess)
                         {
                             SystemLogCtrl.Info("清除第二步失败！");
-                            return isError;
+                            return isSuccess;
                         }
 
                         if (!this.PollScannerIsFree(firstScanInfo, selectedPortName))
@@ -249,7 +247,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                     // with a free-wait between them.
                     case PackageType.SaveToFlash:
                         //温度校正存储到FLASH
-                        isError = TemperatureGlobal.CommonSendCommand(this.proxy,
+                        isSuccess = TemperatureGlobal.CommonSendCommand(this.proxy,
                                                                       selectedPortName,
                                                                   DeviceTypes.SendingBoard,
                                                                   sender.SenderIndex,
@@ -258,10 +256,10 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   0x010000A8,
                                                                   "SetCuringThermalCoefficient",
                                                                   new byte[] { 0x00 });
-                        if (!isError)
+                        if (!isSuccess)
                         {
                             SystemLogCtrl.Info("固化热力系数失败！");
-                            return isError;
+                            return isSuccess;
                         }
 
                         if (!this.PollScannerIsFree(firstScanInfo, selectedPortName))
@@ -270,7 +268,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                             return false;
                         }
 
-                        isError = TemperatureGlobal.CommonSendCommand(this.proxy,
+                        isSuccess = TemperatureGlobal.CommonSendCommand(this.proxy,
                                                                       selectedPortName,
                                                                   DeviceTypes.SendingBoard,
                                                                   sender.SenderIndex,
@@ -279,10 +277,10 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   0x01000011,
                                                                   "SetCuringFlagbit",
                                                                   new byte[] { 0x10 });
-                        if (!isError)
+                        if (!isSuccess)
                         {
                             SystemLogCtrl.Info("固化标识位失败！");
-                            return isError;
+                            return isSuccess;
                         }
 
                         if (!this.PollScannerIsFree(firstScanInfo, selectedPortName))
@@ -297,7 +295,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                     // method in this class supplies.
                     case PackageType.WriteTemperatureCoefs:
                         //系数上传开始
-                        isError = TemperatureGlobal.CommonSendCommand(this.proxy,
+                        isSuccess = TemperatureGlobal.CommonSendCommand(this.proxy,
                                                                       selectedPortName,
                                                                   DeviceTypes.SendingBoard,
                                                                   sender.SenderIndex,
@@ -306,10 +304,10 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   0x01000075,
                                                                   "SetCoefsUpStart",
                                                                   new byte[] { 0x05 });
-                        if (!isError)
+                        if (!isSuccess)
                         {
                             SystemLogCtrl.Info("校正系数上传开始下发失败！");
-                            return isError;
+                            return isSuccess;
                         }
 
                         if (!this.PollScannerIsFree(firstScanInfo, selectedPortName))
@@ -319,7 +317,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                         }
 
                         //系数上传
-                        isError = TemperatureGlobal.CommonSendCommand(this.proxy,
+                        isSuccess = TemperatureGlobal.CommonSendCommand(this.proxy,
                                                                       selectedPortName,
                                                                   DeviceTypes.SendingBoard,
                                                                   sender.SenderIndex,
@@ -329,10 +327,10 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   "SetCoefsUp",
                                                                   (byte[])param[1]);
 
-                        if (!isError)
+                        if (!isSuccess)
                         {
                             SystemLogCtrl.Info("系数上传失败！");
-                            return isError;
+                            return isSuccess;
                         }
 
                         if (!this.PollScannerIsFree(firstScanInfo, selectedPortName))
@@ -341,7 +339,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                             return false;
                         }
 
-                        isError = TemperatureGlobal.CommonSendCommand(this.proxy,
+                        isSuccess = TemperatureGlobal.CommonSendCommand(this.proxy,
                                                                       selectedPortName,
                                                                   DeviceTypes.SendingBoard,
                                                                   sender.SenderIndex,
@@ -351,10 +349,10 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   "SetFlagbit",
                                                                   new byte[] { 0x05 });
 
-                        if (!isError)
+                        if (!isSuccess)
                         {
                             SystemLogCtrl.Info("标志位设置失败！");
-                            return isError;
+                            return isSuccess;
                         }
 
                         if (!this.PollScannerIsFree(firstScanInfo, selectedPortName))
@@ -364,7 +362,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                         }
 
                         // 兼容箱体工具和Xserver，额外发送标识位（-）
-                        isError = TemperatureGlobal.CommonSendCommand(this.proxy,
+                        isSuccess = TemperatureGlobal.CommonSendCommand(this.proxy,
                                                                       selectedPortName,
                                                                   DeviceTypes.SendingBoard,
                                                                   sender.SenderIndex,
@@ -374,10 +372,10 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   "SetFlagbitOne",
                                                                   new byte[] { 0x05 });
 
-                        if (!isError)
+                        if (!isSuccess)
                         {
                             SystemLogCtrl.Info("标志位设置失败，兼容箱体工具和Xserver（-）！");
-                            return isError;
+                            return isSuccess;
                         }
                         if (!this.PollScannerIsFree(firstScanInfo, selectedPortName))
                         {
@@ -386,14 +384,14 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                         }
 
                         // 兼容箱体工具和Xserver，额外发送标识位（二）
-                        isError = this.SetFlagbitTwo(selectedPortName, firstScanInfo, sender, true);
-                        if (!isError)
+                        isSuccess = this.SetFlagbitTwo(selectedPortName, firstScanInfo, sender, true);
+                        if (!isSuccess)
                         {
-                            return isError;
+                            return isSuccess;
                         }
 
                         //系数上传结束
-                        isError = TemperatureGlobal.CommonSendCommand(this.proxy,
+                        isSuccess = TemperatureGlobal.CommonSendCommand(this.proxy,
                                                                       selectedPortName,
                                                                   DeviceTypes.SendingBoard,
                                                                   sender.SenderIndex,
@@ -402,10 +400,10 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   0x01000075,
                                                                   "SetCoefsUpEnd",
                                                                   new byte[] { 0x00 });
-                        if (!isError)
+                        if (!isSuccess)
                         {
                             SystemLogCtrl.Info("校正系数上传结束下发失败！");
-                            return isError;
+                            return isSuccess;
                         }
 
                         if (!this.PollScannerIsFree(firstScanInfo, selectedPortName))
@@ -417,7 +415,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                         break;
                     case PackageType.WriteTemperatureCoefsWithCmd:
                         //命令下发系数
-                        isError = TemperatureGlobal.CommonSendCommand(this.proxy,
+                        isSuccess = TemperatureGlobal.CommonSendCommand(this.proxy,
                                                                       selectedPortName,
                                                                   DeviceTypes.SendingBoard,
                                                                   sender.SenderIndex,
@@ -426,10 +424,10 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   0x010000AA,
                                                                   "SetCoefsWithCmd",
                                                                   ((WriteTemperatureCoefsWithCmdParam)param[0]).ToData());
-                        if (!isError)
+                        if (!isSuccess)
                         {
                             SystemLogCtrl.Info("命令下发系数失败！");
-                            return isError;
+                            return isSuccess;
                         }
 
                         if (!this.PollScannerIsFree(firstScanInfo, selectedPortName))
@@ -439,7 +437,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                         }
                         break;
                     case PackageType.CoefsErase:
-                        isError = TemperatureGlobal.CommonSendCommand(this.proxy,
+                        isSuccess = TemperatureGlobal.CommonSendCommand(this.proxy,
                                                                       selectedPortName,
                                                                   DeviceTypes.SendingBoard,
                                                                   sender.SenderIndex,
@@ -448,10 +446,10 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   0x010000A9,
                                                                   "SetCoefsErase",
                                                                   new byte[] { 0x00 });
-                        if (!isError)
+                        if (!isSuccess)
                         {
                             SystemLogCtrl.Info("系数擦除失败！");
-                            return isError;
+                            return isSuccess;
                         }
 
                         if (!this.PollScannerIsFree(firstScanInfo, selectedPortName))
@@ -461,10 +459,10 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                         }
 
                         // 兼容箱体工具和Xserver，额外发送标识位（二）
-                        isError = this.SetFlagbitTwo(selectedPortName, firstScanInfo, sender, false);
-                        if (!isError)
+                        isSuccess = this.SetFlagbitTwo(selectedPortName, firstScanInfo, sender, false);
+                        if (!isSuccess)
                         {
-                            return isError;
+                            return isSuccess;
                         }
 
                         break;
@@ -474,7 +472,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                 useTimes.Add(sender.SenderIndex);
             }
 
-            return isError;
+            return isSuccess;
         }
 
         /// <summary>
@@ -488,7 +486,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
         protected bool SetFlagbitTwo(string selectedPortName, ScanBoardRegionInfo screenPortAddrInfo, ScreenPortAddrInfo portAddrInfo, bool isOpent)
         {
             //标志位
-            bool isError = TemperatureGlobal.CommonSendCommand(this.proxy,
+            bool isSuccess = TemperatureGlobal.CommonSendCommand(this.proxy,
                                                                             selectedPortName,
                                                                             DeviceTypes.SendingBoard,
                                                                             portAddrInfo.SenderIndex,
@@ -498,10 +496,10 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                             "SetFlagbitTwo",
                                                                             new byte[] { (byte)(isOpent ? 0x05 : 0x00) });
 
-            if (!isError)
+            if (!isSuccess)
             {
                 SystemLogCtrl.Info($"标志位设置失败，兼容箱体工具和Xserver（二）！");
-                return isError;
+                return isSuccess;
             }
             if (!this.PollScannerIsFree(screenPortAddrInfo, selectedPortName))
             {
