@@ -66,7 +66,7 @@ namespace Correction.Service.Model
         /// </summary>
         internal static byte[] CommonReceiveCommand(ILCTServerBaseProxy serverProxy, string commPort,
             byte senderIndex, byte portIndex,
-            ushort scanBdIndex, int addr, string strTag, int replayDataLen)
+            ushort scanBdIndex, int addr, string strTag, int replyDataLen)
         {
             using AutoResetEvent locker = new AutoResetEvent(false);
             // An arithmetic shift is used here, so a negative addr would give a high half with its
@@ -77,7 +77,7 @@ namespace Correction.Service.Model
             byte[] data = null;
             PackageRequestReadData pack = new PackageRequestReadData(commPort, 0xFE, senderIndex, (byte)DeviceTypes.SCANNER, portIndex, scanBdIndex,
                 addrHigh, addrLow, brightnessIndex, CommandTimeOut.SENDER_SIMPLYFILE_TIMEOUT, strTag,
-                replayDataLen, null, delegate(object sender, CompletePackageRequestEventArgs readResult)
+                replyDataLen, null, delegate(object sender, CompletePackageRequestEventArgs readResult)
                 {
                     var readData = ((RecvedPackageRequestEventArgs)readResult).Request as PackageRequestReadData;
                     data = readData.Data;
@@ -99,7 +99,7 @@ namespace Correction.Service.Model
         /// Polls the card's register through a promise and waits at most timeout milliseconds; a
         /// timeout, a non-Succeed result or any exception message makes the card count as busy.
         /// </summary>
-        internal static bool CheckScannerIsFree(ILCTServerBaseProxy serverProxy, string selectedPortName, byte senderIndex, byte portIndex, int connectIndex, int timeout, int Internal, int excutCount)
+        internal static bool CheckScannerIsFree(ILCTServerBaseProxy serverProxy, string selectedPortName, byte senderIndex, byte portIndex, int connectIndex, int timeout, int interval, int excutCount)
         {
             AutoResetEvent pollAutoResetEvent = new AutoResetEvent(false);
             CheckResult pollResult = CheckResult.Succeed;
@@ -111,7 +111,7 @@ namespace Correction.Service.Model
                 Sender = senderIndex,
                 Port = portIndex,
                 Scanner = (ushort)connectIndex
-            }, Internal, excutCount).Then(result =>
+            }, interval, excutCount).Then(result =>
             {
                 pollResult = result;
                 pollAutoResetEvent.Set();

@@ -70,9 +70,9 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                 if (result.IsSuccess())
                 {
                     // Only the first byte of the reply carries the switch state.
-                    var recali_btye = result.Data[0];
+                    var switchByte = result.Data[0];
                     this.ackResultList.Remove(send.Tag);
-                    return recali_btye;
+                    return switchByte;
                 }
                 else
                 {
@@ -154,11 +154,11 @@ namespace Nova.LCT.GigabitSystem.UI.Service
             // Sending-card indexes already handled; several ports share one sending card, and
             // because each command is broadcast to all ports and all receiving cards, each card
             // must be driven only once.
-            var useTimes = new List<int>();
+            var handledSenderIndexes = new List<int>();
 
             foreach (var sender in sendAddress)
             {
-                if (useTimes.Contains(sender.SenderIndex))
+                if (handledSenderIndexes.Contains(sender.SenderIndex))
                 {
                     continue;
                 }
@@ -469,7 +469,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                 }
 
                 // Recorded only after every step succeeds; any failure has already returned.
-                useTimes.Add(sender.SenderIndex);
+                handledSenderIndexes.Add(sender.SenderIndex);
             }
 
             return isSuccess;
@@ -479,11 +479,11 @@ namespace Nova.LCT.GigabitSystem.UI.Service
         /// 兼容箱体工具和Xserver，额外发送标识位（二）
         /// </summary>
         /// <param name="selectedPortName"></param>
-        /// <param name="screenPortAddrInfo"></param>
+        /// <param name="scanBoardInfo"></param>
         /// <param name="portAddrInfo"></param>
-        /// <param name="isOpent"></param>
+        /// <param name="isOpen"></param>
         /// <returns></returns>
-        protected bool SetFlagbitTwo(string selectedPortName, ScanBoardRegionInfo screenPortAddrInfo, ScreenPortAddrInfo portAddrInfo, bool isOpent)
+        protected bool SetFlagbitTwo(string selectedPortName, ScanBoardRegionInfo scanBoardInfo, ScreenPortAddrInfo portAddrInfo, bool isOpen)
         {
             //标志位
             bool isSuccess = TemperatureGlobal.CommonSendCommand(this.proxy,
@@ -494,16 +494,16 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                             SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
                                                                             0x0600034E,
                                                                             "SetFlagbitTwo",
-                                                                            new byte[] { (byte)(isOpent ? 0x05 : 0x00) });
+                                                                            new byte[] { (byte)(isOpen ? 0x05 : 0x00) });
 
             if (!isSuccess)
             {
                 SystemLogCtrl.Info($"标志位设置失败，兼容箱体工具和Xserver（二）！");
                 return isSuccess;
             }
-            if (!this.PollScannerIsFree(screenPortAddrInfo, selectedPortName))
+            if (!this.PollScannerIsFree(scanBoardInfo, selectedPortName))
             {
-                SystemLogCtrl.Info($"发送卡-网口-接收卡（{screenPortAddrInfo.SenderIndex}-{screenPortAddrInfo.PortIndex}-{screenPortAddrInfo.ConnectIndex}）这张卡标志位设置后（兼容箱体工具和Xserver（二））轮询失败");
+                SystemLogCtrl.Info($"发送卡-网口-接收卡（{scanBoardInfo.SenderIndex}-{scanBoardInfo.PortIndex}-{scanBoardInfo.ConnectIndex}）这张卡标志位设置后（兼容箱体工具和Xserver（二））轮询失败");
                 return false;
             }
 
@@ -513,14 +513,14 @@ namespace Nova.LCT.GigabitSystem.UI.Service
         /// <summary>
         /// 轮询指定扫描板
         /// </summary>
-        /// <param name="screenPortAddrInfo"></param>
+        /// <param name="scanBoardInfo"></param>
         /// <param name="commPort"></param>
         /// <returns></returns>
-        protected bool PollScannerIsFree(ScanBoardRegionInfo screenPortAddrInfo, string commPort)
+        protected bool PollScannerIsFree(ScanBoardRegionInfo scanBoardInfo, string commPort)
         {
             // Waits up to 60000 ms, polling every 100 ms; the meaning of the final 500 lies inside
             // CheckScannerIsFree.
-            return TemperatureGlobal.CheckScannerIsFree(this.proxy, commPort, screenPortAddrInfo.SenderIndex, screenPortAddrInfo.PortIndex, screenPortAddrInfo.ConnectIndex, 60000, 100, 500);
+            return TemperatureGlobal.CheckScannerIsFree(this.proxy, commPort, scanBoardInfo.SenderIndex, scanBoardInfo.PortIndex, scanBoardInfo.ConnectIndex, 60000, 100, 500);
         }
 
         /// <summary>
