@@ -181,7 +181,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                    sender.SenderIndex,
                                                                    SystemAddress.PORT_BROADCAST_ADDRESS,
                                                                    SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
-                                                                   0x020001F9,
+                                                                   TemperatureConstants.C_TEMPERATURE_SWITSH_ADDR,
                                                                    "SetSwitchStatus",
                                                                    (byte[])param[0]);
                         if (!isSuccess)
@@ -206,7 +206,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   sender.SenderIndex,
                                                                   SystemAddress.PORT_BROADCAST_ADDRESS,
                                                                   SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
-                                                                  0x01000008,
+                                                                  TemperatureConstants.C_TEMPERATURE_CLEANONE_ADDR,
                                                                   "SetClearOne",
                                                                   new byte[] { 0x05 });
                         if (!isSuccess)
@@ -228,7 +228,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   sender.SenderIndex,
                                                                   SystemAddress.PORT_BROADCAST_ADDRESS,
                                                                   SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
-                                                                  0x01000006,
+                                                                  TemperatureConstants.C_TEMPERATURE_CLEANTWO_ADDR,
                                                                   "SetClearTwo",
                                                                   new byte[] { 0x05 });
                         if (!isSuccess)
@@ -253,7 +253,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   sender.SenderIndex,
                                                                   SystemAddress.PORT_BROADCAST_ADDRESS,
                                                                   SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
-                                                                  0x010000A8,
+                                                                  TemperatureConstants.C_TEMPERATURE_COEFS_WELD_ADDR,
                                                                   "SetCuringThermalCoefficient",
                                                                   new byte[] { 0x00 });
                         if (!isSuccess)
@@ -274,7 +274,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   sender.SenderIndex,
                                                                   SystemAddress.PORT_BROADCAST_ADDRESS,
                                                                   SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
-                                                                  0x01000011,
+                                                                  TemperatureConstants.C_TEMPERATURE_FLAGBIT_WELD_ADDR,
                                                                   "SetCuringFlagbit",
                                                                   new byte[] { 0x10 });
                         if (!isSuccess)
@@ -301,7 +301,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   sender.SenderIndex,
                                                                   SystemAddress.PORT_BROADCAST_ADDRESS,
                                                                   SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
-                                                                  0x01000075,
+                                                                  TemperatureConstants.C_TEMPERATURE_STARTORSTOP_ADDR,
                                                                   "SetCoefsUpStart",
                                                                   new byte[] { 0x05 });
                         if (!isSuccess)
@@ -323,7 +323,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   sender.SenderIndex,
                                                                   SystemAddress.PORT_BROADCAST_ADDRESS,
                                                                   SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
-                                                                  0x2C000000,
+                                                                  TemperatureConstants.C_TEMPERATURE_COEFS_ADDR,
                                                                   "SetCoefsUp",
                                                                   (byte[])param[1]);
 
@@ -345,7 +345,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   sender.SenderIndex,
                                                                   SystemAddress.PORT_BROADCAST_ADDRESS,
                                                                   SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
-                                                                  0x3D000032,
+                                                                  TemperatureConstants.C_TEMPERATURE_FLAGBIT_SETUP_ADDR,
                                                                   "SetFlagbit",
                                                                   new byte[] { 0x05 });
 
@@ -368,7 +368,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   sender.SenderIndex,
                                                                   SystemAddress.PORT_BROADCAST_ADDRESS,
                                                                   SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
-                                                                  0x06000200,
+                                                                  TemperatureConstants.C_TEMPERATURE_FLAGBIT_SETUP_ONE_ADDR,
                                                                   "SetFlagbitOne",
                                                                   new byte[] { 0x05 });
 
@@ -397,7 +397,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   sender.SenderIndex,
                                                                   SystemAddress.PORT_BROADCAST_ADDRESS,
                                                                   SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
-                                                                  0x01000075,
+                                                                  TemperatureConstants.C_TEMPERATURE_STARTORSTOP_ADDR,
                                                                   "SetCoefsUpEnd",
                                                                   new byte[] { 0x00 });
                         if (!isSuccess)
@@ -443,7 +443,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                   sender.SenderIndex,
                                                                   SystemAddress.PORT_BROADCAST_ADDRESS,
                                                                   SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
-                                                                  0x010000A9,
+                                                                  TemperatureConstants.C_TEMPERATURE_ERASE_ADDR,
                                                                   "SetCoefsErase",
                                                                   new byte[] { 0x00 });
                         if (!isSuccess)
@@ -492,7 +492,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                             portAddrInfo.SenderIndex,
                                                                             SystemAddress.PORT_BROADCAST_ADDRESS,
                                                                             SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
-                                                                            0x0600034E,
+                                                                            TemperatureConstants.C_TEMPERATURE_FLAGBIT_SETUP_TWO_ADDR,
                                                                             "SetFlagbitTwo",
                                                                             new byte[] { (byte)(isOpen ? 0x05 : 0x00) });
 
@@ -552,7 +552,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
                                                                    firstScanInfo.SenderIndex,
                                                                    firstScanInfo.PortIndex,
                                                                    firstScanInfo.ConnectIndex,
-                                                                   0x020001F9,
+                                                                   TemperatureConstants.C_TEMPERATURE_SWITSH_ADDR,
                                                                    "GetSwitchStatus",
                                                                    1);
 
