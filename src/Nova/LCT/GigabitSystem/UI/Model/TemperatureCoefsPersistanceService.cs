@@ -112,8 +112,7 @@ namespace Nova.LCT.GigabitSystem.UI.Model
             {
                 result[i] = all_data[i + startIndex];
             }
-            Tuple<int, byte[]> resultTuple = new Tuple<int, byte[]>(startIndex, result);
-            return resultTuple;
+            return new Tuple<int, byte[]>(startIndex, result);
         }
 
         /// <summary>
@@ -122,8 +121,7 @@ namespace Nova.LCT.GigabitSystem.UI.Model
         /// <returns></returns>
         public Tuple<int, byte[]> GetAllData()
         {
-            Tuple<int, byte[]> resultTuple = new Tuple<int, byte[]>(0, this.ToData());
-            return resultTuple;
+            return new Tuple<int, byte[]>(0, this.ToData());
         }
 
         /// <summary>
@@ -268,7 +266,7 @@ namespace Nova.LCT.GigabitSystem.UI.Model
         public byte[] ToData()
         {
             byte[] data = new byte[12];
-            data[0] = (byte)0x00;
+            data[0] = 0x00;
 
             // Only the low 16 bits survive; for example, 0x1234 becomes 0x12, 0x34.
             data[1] = (byte)(StartX >> 8);
@@ -312,7 +310,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
         {
             // The file format keeps 3 bytes per pixel, so the padding byte of the 4-byte device
             // layout is dropped.
-            byte[] data = new byte[coefs.Width * coefs.Height * 3];
+            byte[] data = new byte[coefs.Width * coefs.Height * PixelLengthFromFile];
             //对data对象数据进行填充
             byte[] coefsData = coefs.ToData();
             for (int index = 0; index < coefs.Width * coefs.Height; index++)

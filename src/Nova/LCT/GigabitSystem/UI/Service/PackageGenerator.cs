@@ -48,11 +48,9 @@ namespace Nova.LCT.GigabitSystem.UI.Service
             // singleAmount / 512, e.g. 64x64 pixels at 2 bytes per pixel gives 8192 bytes and
             // 4000.
             int singleAmount = scanBoardInfo.Width * scanBoardInfo.Height * RectTemperatureCoefs.PixBitLength;
-            var pack = new PackageRequestReadData(selectedPortName, 0xFE, scanBoardInfo.SenderIndex,
-                (byte)DeviceTypes.SCANNER, scanBoardInfo.PortIndex, (ushort)scanBoardInfo.ConnectIndex, addrHigh, addrLow, 0,
+            return new PackageRequestReadData(selectedPortName, 0xFE, scanBoardInfo.SenderIndex,
+                (byte)DeviceTypes.SCANNER, scanBoardInfo.PortIndex, scanBoardInfo.ConnectIndex, addrHigh, addrLow, 0,
                 250 * singleAmount / 512, GetNextID().ToString(), singleAmount, requestBeginCallback, callBack);
-
-            return pack;
         }
 
         /// <summary>
@@ -67,9 +65,8 @@ namespace Nova.LCT.GigabitSystem.UI.Service
         {
             ushort addrHigh = (ushort)(SwitchBaseAddress >> 16);
             // Reads one byte, the switch register, with a fixed timeout of 1000.
-            var pack = new PackageRequestReadData(selectedPortName, 0xFE, senderIndex, (byte)DeviceTypes.SCANNER, portIndex, scannerIndex, addrHigh, SwitchLowAddress, 0,
+            return new PackageRequestReadData(selectedPortName, 0xFE, senderIndex, (byte)DeviceTypes.SCANNER, portIndex, scannerIndex, addrHigh, SwitchLowAddress, 0,
                        1000, GetNextID().ToString(), 1, beginRequestEvent, completeRequestEvent);
-            return pack;
         }
         
         /// <summary>
@@ -145,9 +142,7 @@ namespace Nova.LCT.GigabitSystem.UI.Service
             BeginPackageRequestEventHandler requestBeginCallback, CompletePackageRequestEventHandler writeCallBack)
         {
             ushort addrHigh = (ushort)(CmdBaseAddress >> 16);
-            ushort addrLow = WriteTemperatureCoefsCmdLowAddress;
-            var data = param.ToData();
-            return GetWriteData(selectedPortName, senderIndex, portIndex, scannerIndex, addrHigh, addrLow, data, requestBeginCallback, writeCallBack);
+            return GetWriteData(selectedPortName, senderIndex, portIndex, scannerIndex, addrHigh, WriteTemperatureCoefsCmdLowAddress, param.ToData(), requestBeginCallback, writeCallBack);
         }
 
         /// <summary>
