@@ -45,8 +45,8 @@ namespace Nova.LCT.GigabitSystem.UI.Service
             ushort addrHigh = (ushort)(TemperatureCoefsAddress >> 16);
             ushort addrLow = (ushort)TemperatureCoefsAddress;
             // Bytes to read equal pixels times bytes per pixel. The timeout grows with size: 250 *
-            // singleAmount / 512, e.g. 64x64 pixels at 2 bytes per pixel gives 8192 bytes and
-            // 4000.
+            // singleAmount / 512, e.g. 64x64 pixels at 4 bytes per pixel gives 16384 bytes and
+            // 8000.
             int singleAmount = scanBoardInfo.Width * scanBoardInfo.Height * RectTemperatureCoefs.PixBitLength;
             return new PackageRequestReadData(selectedPortName, 0xFE, scanBoardInfo.SenderIndex,
                 (byte)DeviceTypes.SCANNER, scanBoardInfo.PortIndex, scanBoardInfo.ConnectIndex, addrHigh, addrLow, 0,
